@@ -22,9 +22,9 @@ namespace Game
     public DataMaster.Skill GetMaster()
     {
       if ( sSkillId.IndexOf( "skill-" ) == 0 )
-        return Util.SingletonMonoBehaviour<Master>.Instance.Skill[sSkillId];
+        return (DataMaster.Skill)Util.SingletonMonoBehaviour<Master>.Instance.Skill[sSkillId];
       else
-        return Util.SingletonMonoBehaviour<Master>.Instance.Item[sSkillId];
+        return (DataMaster.Skill)Util.SingletonMonoBehaviour<Master>.Instance.Item[sSkillId];
     }
     public int GetCountMax()
     {

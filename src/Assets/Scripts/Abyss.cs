@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Game
+{
+	[Serializable]
+	public class Abyss
+	{
+		[SerializeField]
+		public string sCurrentLayerName = string.Empty;
+		[SerializeField]
+		public List<AbyssLayer> aAbyssLayer = new List<AbyssLayer>();
+
+
+		/// <summary>
+		/// マスターから深淵を作る（イベントのカウントは満タン）
+		/// </summary>
+		public static Abyss Create ()
+		{
+			var oAbyss = new Abyss();
+			foreach(var oMaster in Util.SingletonMonoBehaviour<Master>.Instance.Abyss){
+				oAbyss.aAbyssLayer.Add(new AbyssLayer(oMaster));
+			}
+			return oAbyss;
+		}
+
+
+		//----
+
+
+		/// <summary>
+		/// 深さの層を取得（どの層にも入らなければnull）
+		/// </summary>
+		public AbyssLayer GetAbyssLayer (int depth)
+		{
+			foreach(var oAL in this.aAbyssLayer){
+				if(oAL.IsInside(depth)){
+					return oAL;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// 深さの割合 0～1（層ごとに等分し、層の中は深さに比例）
+		/// </summary>
+		public float GetAbyssLayerDepthRatio (int depth)
+		{
+			var nCount = this.aAbyssLayer.Count;
+			if(nCount == 0){
+				return Mathf.Clamp((float)depth / Param.DEPTH_MAX, 0f, 1f);
+			}
+
+			for(var cx = 0; cx < nCount; cx++){
+				var oMaster = this.aAbyssLayer[cx].GetMaster();
+				if(oMaster == null){
+					continue;
+				}
+				if(depth < oMaster.depthMin){
+					return Mathf.Clamp((float)cx / nCount, 0f, 1f);
+				}
+				if(depth <= oMaster.depthMax){
+					var fIn = oMaster.depthMax > oMaster.depthMin ? (float)(depth - oMaster.depthMin) / (oMaster.depthMax - oMaster.depthMin) : 1f;
+					return Mathf.Clamp((cx + fIn) / nCount, 0f, 1f);
+				}
+			}
+			return 1f;
+		}
+
+		/// <summary>
+		/// 次のイベントを抽選（100％の残りはイベントなし）
+		/// 使い切ったイベントは除外し、当たったイベントのカウントを減らす
+		/// </summary>
+		public DataMaster.Event GetNextEvent (int depth, bool isDown)
+		{
+			var oAL = this.GetAbyssLayer(depth);
+			if(oAL == null){
+				return null;
+			}
+
+			var aPR = new List<Util.PercentRow>();
+			var nSum = 0;
+			foreach(var oEC in oAL.aEventCount){
+				if(oEC.IsValid() == false || oEC.Percent <= 0 || oEC.GetMaster() == null){
+					continue;
+				}
+				aPR.Add(oEC);
+				nSum += oEC.Percent;
+			}
+			if(aPR.Count == 0){
+				return null;
+			}
+			if(nSum < 100){
+				aPR.Add(new Util.PercentRow(100 - nSum, string.Empty)); // イベントなし
+			}
+
+			var oPR = Util.RandomPR<Util.PercentRow>.Table(aPR.ToArray());
+			var oHit = oPR as EventCount;
+			if(oHit == null){
+				return null;
+			}
+
+			oHit.DownCount();
+			return oHit.GetMaster();
+		}
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace Util
+{
+	public class Delegate
+	{
+		public delegate void NoArg ();
+	}
+}
