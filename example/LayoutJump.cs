@@ -140,6 +140,8 @@ namespace Example
 				Build.Go (goUnit, "char");
 			}
 			Build.Text (goCanvas, "paper/offer", "ユニットがいません。パーティで求人を出してください。");
+			// no script looks it up, but without a unit it is the only way out of this scene
+			Build.MenuLeft (goCanvas);
 
 			SceneJumpUnit oScene = Build.Go (null, "gm", typeof (SceneJumpUnit)).GetComponent<SceneJumpUnit> ();
 			Build.Bind (goCanvas, "paper/unit01", oScene.OnClickUnit01);

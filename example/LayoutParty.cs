@@ -3,7 +3,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using TallaVik;
 using MbScene;
 
 namespace Example
@@ -16,7 +15,7 @@ namespace Example
 			Engine.RegisterScene ("Resources/scene/party", () => {
 				Build.Common ();
 				GameObject goCanvas = Build.Go (null, "ui-canvas");
-				MenuLeft (goCanvas);
+				Build.MenuLeft (goCanvas);
 				Build.Paper (goCanvas, "paper/title", "パーティ");
 				for (int i = 1; i <= 5; i++) {
 					Unit (goCanvas, "paper/unit0" + i, "ユニット" + i, false);
@@ -37,7 +36,7 @@ namespace Example
 			Engine.RegisterScene ("Resources/scene/party-offer", () => {
 				Build.Common ();
 				GameObject goCanvas = Build.Go (null, "ui-canvas");
-				MenuLeft (goCanvas);
+				Build.MenuLeft (goCanvas);
 				Build.Paper (goCanvas, "paper/title", "求人を出す（1人 3,000 オース）");
 				Build.Paper (goCanvas, "paper/money");
 				Build.Paper (goCanvas, "paper/name", "名前（8文字以内）");
@@ -58,7 +57,7 @@ namespace Example
 			Engine.RegisterScene ("Resources/scene/party-unit", () => {
 				Build.Common ();
 				GameObject goCanvas = Build.Go (null, "ui-canvas");
-				MenuLeft (goCanvas);
+				Build.MenuLeft (goCanvas);
 				Build.Paper (goCanvas, "paper/title", "ユニット詳細");
 				Unit (goCanvas, "paper/unit", "ユニット", true);
 				Build.Paper (goCanvas, "paper/skill");
@@ -89,25 +88,6 @@ namespace Example
 		{
 			Build.Text (go, sPath + "/label", sLabel);
 			Build.Text (go, sPath + "/value");
-		}
-
-		// ui-canvas/menu-left: MenuLeft and its six flower buttons
-		static void MenuLeft (GameObject goCanvas)
-		{
-			GameObject go = Build.Go (goCanvas, "menu-left", typeof (TallaVik.MenuLeft));
-			TallaVik.MenuLeft o = go.GetComponent<TallaVik.MenuLeft> ();
-			Build.Flower (go, "button-leftmenu-party", "パーティ");
-			Build.Flower (go, "button-leftmenu-jump", "ジャンプ");
-			Build.Flower (go, "button-leftmenu-shop", "ショップ");
-			Build.Flower (go, "button-leftmenu-money", "資金");
-			Build.Flower (go, "button-leftmenu-collection", "コレクション");
-			Build.Flower (go, "button-leftmenu-config", "設定");
-			Build.Bind (go, "button-leftmenu-party", o.OnClickParty);
-			Build.Bind (go, "button-leftmenu-jump", o.OnClickJump);
-			Build.Bind (go, "button-leftmenu-shop", o.OnClickShop);
-			Build.Bind (go, "button-leftmenu-money", o.OnClickMoney);
-			Build.Bind (go, "button-leftmenu-collection", o.OnClickCollection);
-			Build.Bind (go, "button-leftmenu-config", o.OnClickConfig);
 		}
 	}
 }

@@ -3,7 +3,9 @@
 //   click PATH        a touch on the object at PATH (ExecuteEvents' pointer click)
 //   type PATH TEXT    puts TEXT into the InputField at PATH
 //   wait SECONDS      runs the frames of that many seconds
-//   show              prints the active texts (PATH: text) and the clickable buttons ([button] PATH)
+//   show              prints the active texts that are not hidden (PATH: text; a text is hidden under a
+//                     transparent CanvasGroup or when slid off the screen by a Paper), then the clickable
+//                     buttons and toggles, active, enabled and interactable ([button] PATH)
 //   quit              ends (so does the end of the input)
 //   # …               a comment
 // PATH is a full path from a root, as "/ui-canvas/menu/button-start"; where siblings share a name, show
@@ -29,8 +31,12 @@ namespace Example
 
 		public static int Main (string[] aArg)
 		{
-			Console.OutputEncoding = new UTF8Encoding (false);
-			Console.InputEncoding = new UTF8Encoding (false);
+			try {
+				Console.OutputEncoding = new UTF8Encoding (false);
+				Console.InputEncoding = new UTF8Encoding (false);
+			} catch (IOException) {
+				// no console to set: the runtime's defaults stay
+			}
 
 			Engine.resourcesPath = Layouts.FindResources ();
 			if (Engine.resourcesPath == string.Empty) {
@@ -48,6 +54,9 @@ namespace Example
 			Engine.Run (AFTER_COMMAND);
 
 			bool bEcho = Console.IsInputRedirected;
+			if (!bEcho) {
+				Console.WriteLine ("commands: click PATH, type PATH TEXT, wait SECONDS, show, quit");
+			}
 			string sLine;
 			while ((sLine = Console.ReadLine ()) != null) {
 				sLine = sLine.Trim ();
@@ -156,7 +165,7 @@ namespace Example
 		static void Show (GameObject go, string sPath, List<string> aButton)
 		{
 			foreach (Text o in go.GetComponents<Text> ()) {
-				if (o.enabled && !string.IsNullOrEmpty (o.text)) {
+				if (o.enabled && !string.IsNullOrEmpty (o.text) && IsSeen (go)) {
 					Console.WriteLine (sPath + ": " + o.text.Replace ("\r", "").Replace ("\n", "\\n"));
 				}
 			}
@@ -189,6 +198,22 @@ namespace Example
 				string sName = (aSame.Count > 1) ? goChild.name + "[" + aSame.IndexOf (goChild) + "]" : goChild.name;
 				Show (goChild, sPath + "/" + sName, aButton);
 			}
+		}
+
+		// Not hidden as the game hides things: under a transparent CanvasGroup (a faded dialog or text), or
+		// slid off the screen (a hidden Paper moves its children a screen's width aside)
+		static bool IsSeen (GameObject go)
+		{
+			if (Math.Abs (go.transform.position.x) >= Screen.width) {
+				return false;
+			}
+			for (Transform t = go.transform; t != null; t = t.parent) {
+				CanvasGroup o = t.GetComponent<CanvasGroup> ();
+				if (o != null && o.enabled && o.alpha < 0.01f) {
+					return false;
+				}
+			}
+			return true;
 		}
 
 		// The active object at PATH: GameObject.Find, or, with NAME[i] steps, the i-th active child of that name
