@@ -28,12 +28,6 @@ namespace Util
 		/// </summary>
 		public static int Derive (string seed, int min, int max)
 		{
-			if (max < min) {
-				int t = min;
-				min = max;
-				max = t;
-			}
-
 			ulong nRange = (ulong)((long)max - (long)min + 1);
 
 			return (int)((long)min + (long)(Hash (seed) % nRange));
@@ -45,11 +39,7 @@ namespace Util
 		public static List <T> TableMultiUniq (string seed, T[] rows, int n)
 		{
 			List <T> aResult = new List <T> ();
-			List <T> aRest = new List <T> ();
-
-			if (rows != null) {
-				aRest.AddRange (rows);
-			}
+			List <T> aRest = new List <T> (rows);
 
 			for (int i = 0; i < n && aRest.Count > 0; i++) {
 				T o = Table (seed + "." + i, aRest.ToArray ());
@@ -69,7 +59,7 @@ namespace Util
 		// シード文字列（UTF-8）の SHA-256 の先頭 8 バイト
 		private static ulong Hash (string seed)
 		{
-			byte[] aHash = SHA256.HashData (Encoding.UTF8.GetBytes (seed ?? string.Empty));
+			byte[] aHash = SHA256.HashData (Encoding.UTF8.GetBytes (seed));
 
 			return BinaryPrimitives.ReadUInt64LittleEndian (aHash);
 		}

@@ -36,10 +36,7 @@ namespace Util
 				Directory.CreateDirectory (sDir);
 			}
 
-			// 書きかけのファイルが残らないよう一時ファイルから置き換える
-			string sTemp = sFull + ".tmp";
-			File.WriteAllText (sTemp, JsonUtility.ToJson (obj), new UTF8Encoding (false));
-			File.Move (sTemp, sFull, true);
+			File.WriteAllText (sFull, JsonUtility.ToJson (obj), new UTF8Encoding (false));
 		}
 
 		/// <summary>

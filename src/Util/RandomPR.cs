@@ -43,12 +43,8 @@ namespace Util
 		{
 			int nSum = 0;
 
-			if (rows == null) {
-				return 0;
-			}
-
 			foreach (T o in rows) {
-				if (o != null && o.nPercent > 0) {
+				if (o.nPercent > 0) {
 					nSum += o.nPercent;
 				}
 			}
@@ -60,7 +56,7 @@ namespace Util
 		internal static T Pick (T[] rows, int n)
 		{
 			foreach (T o in rows) {
-				if (o == null || o.nPercent <= 0) {
+				if (o.nPercent <= 0) {
 					continue;
 				}
 

@@ -48,15 +48,8 @@ namespace Game
 		public float GetAbyssLayerDepthRatio (int depth)
 		{
 			var nCount = this.aAbyssLayer.Count;
-			if(nCount == 0){
-				return Mathf.Clamp((float)depth / Param.DEPTH_MAX, 0f, 1f);
-			}
-
 			for(var cx = 0; cx < nCount; cx++){
 				var oMaster = this.aAbyssLayer[cx].GetMaster();
-				if(oMaster == null){
-					continue;
-				}
 				if(depth < oMaster.depthMin){
 					return Mathf.Clamp((float)cx / nCount, 0f, 1f);
 				}
@@ -82,7 +75,7 @@ namespace Game
 			var aPR = new List<Util.PercentRow>();
 			var nSum = 0;
 			foreach(var oEC in oAL.aEventCount){
-				if(oEC.IsValid() == false || oEC.Percent <= 0 || oEC.GetMaster() == null){
+				if(oEC.IsValid() == false){
 					continue;
 				}
 				aPR.Add(oEC);

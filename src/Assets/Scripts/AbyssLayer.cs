@@ -41,7 +41,7 @@ namespace Game
 		public bool IsInside (int depth)
 		{
 			var oMaster = this.GetMaster();
-			return oMaster != null && oMaster.depthMin <= depth && depth <= oMaster.depthMax;
+			return oMaster.depthMin <= depth && depth <= oMaster.depthMax;
 		}
 
 		/// <summary>
@@ -50,10 +50,6 @@ namespace Game
 		public string GetAntiquityItemId (int rank)
 		{
 			var oMaster = this.GetMaster();
-			if(oMaster == null){
-				return string.Empty;
-			}
-
 			var aPR = new List<Util.PercentRow>();
 			foreach(var oRow in oMaster.antiquities){
 				if(oRow.rank == rank){
@@ -64,8 +60,7 @@ namespace Game
 				return string.Empty;
 			}
 
-			var oPR = Util.RandomPR<Util.PercentRow>.Table(aPR.ToArray());
-			return oPR == null ? string.Empty : oPR.value;
+			return Util.RandomPR<Util.PercentRow>.Table(aPR.ToArray()).value;
 		}
 
 	}
