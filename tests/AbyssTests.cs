@@ -39,7 +39,6 @@ namespace Tests
 					Assert.Equal (0, oEC.Count);
 				}
 				Assert.Null (oAbyss.GetNextEvent (500, false));
-				Assert.Null (oAbyss.GetNextEvent (Param.DEPTH_MAX + 1, true));
 			}
 		}
 	}

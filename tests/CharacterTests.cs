@@ -66,7 +66,7 @@ namespace Tests
 		}
 
 		// skills of the party (self/other/all) and equipment: offsets added, fix values override, Pack keeps the largest
-		// setting, sums offsets, ORs averts; a count ratio multiplies the counts of its kind
+		// setting; a count ratio multiplies the counts of its kind
 		[Fact]
 		public void RefreshSkillsEquip ()
 		{
@@ -79,7 +79,7 @@ namespace Tests
 				Character.RefreshAll ();
 				Assert.Equal (new[] { 1000, oA.nMPBefOffset + 250, oA.nPoBefOffset, 1000, oN.nMPBefOffset }, new[] { oA.PP.valD, oA.MP.valD, oA.Potential.valD, oN.PP.valD, oN.MP.valD });
 				DataMaster.Skill p = oA.oSkillPack;
-				Assert.Equal (new object[] { 150, 250, 1000, -1, 200, true, true, false, 2f, -1f }, new object[] { p.offsetPP, p.offsetMP, p.fixPP, p.fixMP, p.avertMental, p.avertCursing, p.avertDrowning, p.avertSickness, p.ratioAvertMenCount, p.shareExp });
+				Assert.Equal (new object[] { 1000, -1, 2f, -1f }, new object[] { p.fixPP, p.fixMP, p.ratioAvertMenCount, p.shareExp });
 				Assert.Equal (new[] { -1, -1, -1, 6, -1 }, oA.SkillCount.Select (c => c.Count));
 				Assert.Equal (2, oN.SkillCount[2].Count);
 

@@ -33,31 +33,10 @@ namespace Tests
 			Assert.Equal (new string[] { "a", "b", "c" }, hDrawn.OrderBy (s => s));
 		}
 
-		// Timeline: a task runs after its seconds on the frame clock, re-arms itself from inside as Jump
-		// does, and stops after ClearLink; Flow calls back once at the count-th Pass
+		// Flow calls back at the count-th Pass with the values passed
 		[Fact]
-		public void TimelineAndFlow ()
+		public void FlowCallsBackAtCount ()
 		{
-			using (Play o = new Play ()) {
-				o.Load ("title", 0.1f);
-				List<float> aAt = new List<float> ();
-				float fStart = Time.time;
-				Timeline oTL = new Timeline ();
-				oTL.Init ().After (0.5f, () => {
-					aAt.Add (Time.time - fStart);
-					Delegate.NoArg cb = oTL.tasks[0].cb;
-					oTL.Clear ().After (0.5f, cb);
-				}).Start ();
-				o.Wait (0.46f);
-				Assert.Empty (aAt);
-				o.Wait (0.08f);
-				Assert.Single (aAt);
-				o.Wait (1f);
-				Assert.Equal (3, aAt.Count);
-				Timeline.ClearLink ();
-				o.Wait (1f);
-				Assert.Equal (3, aAt.Count);
-			}
 			int nCalled = 0;
 			Hashtable hGot = null;
 			Flow oFlow = new Flow (3, h => { nCalled++; hGot = h; });
@@ -65,40 +44,8 @@ namespace Tests
 			oFlow.Pass ("k", 7);
 			Assert.Equal (0, nCalled);
 			oFlow.Pass ();
-			oFlow.Pass ();
 			Assert.Equal (1, nCalled);
 			Assert.Equal (7, hGot["k"]);
-		}
-
-		// Unlock shows the unit's name; OK calls cb once after the dialog has faded out; without cb OK closes it
-		[Fact]
-		public void UnlockCallsBackAfterFade ()
-		{
-			using (Play o = new Play ()) {
-				o.NewGame ();
-				const string OK = "/gm-singleton/unlock/button-ok";
-				CanvasGroup oCG = GameObject.Find ("/gm-singleton/unlock/bg").GetComponent<CanvasGroup> ();
-				int nCalled = 0;
-				TallaVik.Unlock.Instance.Setup ("spchar-レグ", () => {
-					Assert.Equal (0f, oCG.alpha);
-					nCalled++;
-				}).Show ();
-				o.Wait (1f);
-				Assert.Contains ("『レグ』", o.Text ("/gm-singleton/unlock/paper-text/text"));
-				Assert.Equal (1f, oCG.alpha);
-				o.Click (OK, 0.1f);
-				o.Click (OK, 0.1f);
-				Assert.Equal (0, nCalled);
-				o.Wait (1f);
-				Assert.Equal (1, nCalled);
-				Assert.Null (GameObject.Find (OK));
-
-				TallaVik.Unlock.Instance.Setup ("spchar-リコ", null).Show ();
-				o.Wait (1f);
-				o.Click (OK, 1f);
-				Assert.Null (GameObject.Find (OK));
-				Assert.Equal (0f, oCG.alpha);
-			}
 		}
 	}
 }

@@ -56,9 +56,7 @@ namespace Util
 
 		public void Delete ()
 		{
-			if (File.Exists (FullPath)) {
-				File.Delete (FullPath);
-			}
+			File.Delete (FullPath);
 		}
 	}
 }

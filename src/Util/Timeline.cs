@@ -21,17 +21,11 @@ namespace Util
 			}
 		}
 
-		// 0.02f の積み上げの丸め誤差でフレームが一つ遅れないための許容値（1 フレームよりずっと小さい）
-		const double EPSILON = 0.0001;
-
 		static List <Timeline> aLink = new List <Timeline> ();	// Start 済みのタイムライン
-		static int nRunner = 0;		// 最後に始まった CheckUpdate だけが進める
 
 		public List <Task> tasks = new List <Task> ();
 		double fElapsed;
 		int nNext;
-		int nGeneration;
-		float fStampTime = -1f;		// Start / Clear したフレームの Time.time（そのフレームの分は数えない）
 
 
 		public Timeline Init ()
@@ -60,7 +54,6 @@ namespace Util
 		{
 			if (!aLink.Contains (this)) {
 				aLink.Add (this);
-				fStampTime = Time.time;
 			}
 
 			return this;
@@ -74,8 +67,6 @@ namespace Util
 			tasks.Clear ();
 			nNext = 0;
 			fElapsed = 0;
-			nGeneration++;
-			fStampTime = Time.time;
 
 			return this;
 		}
@@ -84,24 +75,12 @@ namespace Util
 		// dt 秒進めて、時間の来たタスクを順に一度ずつ呼ぶ
 		void Advance (float dt)
 		{
-			// Start / Clear したのと同じフレームなら、まだ時間は経っていない
-			if (fStampTime != Time.time) {
-				fElapsed += dt;
-			}
+			fElapsed += dt;
 
-			int nGen = nGeneration;
-
-			while (nGen == nGeneration && nNext < tasks.Count && tasks [nNext].fAt <= fElapsed + EPSILON && aLink.Contains (this)) {
+			while (nNext < tasks.Count && tasks [nNext].fAt <= fElapsed && aLink.Contains (this)) {
 				Task o = tasks [nNext];
 				nNext++;
-
-				if (o.cb != null) {
-					try {
-						o.cb ();
-					} catch (Exception e) {
-						Debug.LogException (e);
-					}
-				}
+				o.cb ();
 			}
 		}
 
@@ -111,22 +90,12 @@ namespace Util
 		/// </summary>
 		public static IEnumerator CheckUpdate ()
 		{
-			int nMe = ++nRunner;
-
 			while (true) {
 				yield return null;
 
-				if (nMe != nRunner) {
-					yield break;
-				}
-
-				float dt = Time.deltaTime;
-
-				// タスクの中で Start / Clear / ClearLink されてもいいように写しを回す
+				// タスクの中で Start / ClearLink されてもいいように写しを回す
 				foreach (Timeline o in aLink.ToArray ()) {
-					if (aLink.Contains (o)) {
-						o.Advance (dt);
-					}
+					o.Advance (Time.deltaTime);
 				}
 			}
 		}

@@ -51,11 +51,11 @@ namespace Game
 			for(var cx = 0; cx < nCount; cx++){
 				var oMaster = this.aAbyssLayer[cx].GetMaster();
 				if(depth < oMaster.depthMin){
-					return Mathf.Clamp((float)cx / nCount, 0f, 1f);
+					return (float)cx / nCount;
 				}
 				if(depth <= oMaster.depthMax){
-					var fIn = oMaster.depthMax > oMaster.depthMin ? (float)(depth - oMaster.depthMin) / (oMaster.depthMax - oMaster.depthMin) : 1f;
-					return Mathf.Clamp((cx + fIn) / nCount, 0f, 1f);
+					var fIn = (float)(depth - oMaster.depthMin) / (oMaster.depthMax - oMaster.depthMin);
+					return (cx + fIn) / nCount;
 				}
 			}
 			return 1f;
@@ -68,10 +68,6 @@ namespace Game
 		public DataMaster.Event GetNextEvent (int depth, bool isDown)
 		{
 			var oAL = this.GetAbyssLayer(depth);
-			if(oAL == null){
-				return null;
-			}
-
 			var aPR = new List<Util.PercentRow>();
 			var nSum = 0;
 			foreach(var oEC in oAL.aEventCount){
@@ -80,9 +76,6 @@ namespace Game
 				}
 				aPR.Add(oEC);
 				nSum += oEC.Percent;
-			}
-			if(aPR.Count == 0){
-				return null;
 			}
 			if(nSum < 100){
 				aPR.Add(new Util.PercentRow(100 - nSum, string.Empty)); // イベントなし

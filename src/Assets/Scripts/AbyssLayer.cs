@@ -14,10 +14,6 @@ namespace Game
 
 
 		// コンストラクタ
-		public AbyssLayer ()
-		{
-		}
-
 		public AbyssLayer (DataMaster.Abyss oMaster)
 		{
 			this.sAbyssId = oMaster.id;

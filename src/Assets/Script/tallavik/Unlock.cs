@@ -11,7 +11,6 @@ namespace TallaVik
 		Delegate.NoArg callbackOK;
 		private CanvasGroup oCG;
 		private Paper oPaperText;
-		private bool bIsShow;
 
 
 		protected override void Awake ()
@@ -22,7 +21,6 @@ namespace TallaVik
 			oCG.blocksRaycasts = false;
 
 			callbackOK = null;
-			bIsShow = false;
 
 			gameObject.transform.Find ("button-ok").gameObject.SetActive (false);
 		}
@@ -42,7 +40,6 @@ namespace TallaVik
 
 			oPaperText.SetText ("『" + sName + "』が\n仲間になれるようになった！");
 
-			gameObject.transform.Find ("button-ok/Text").GetComponent <Text>().text = "OK";
 			gameObject.transform.Find ("button-ok").GetComponent <CanvasGroup>().alpha = 0f;
 
 			callbackOK = cb;
@@ -53,8 +50,6 @@ namespace TallaVik
 
 		public void Show ()
 		{
-			bIsShow = true;
-
 			oCG.blocksRaycasts = true;
 			oCG.interactable = true;
 			oCG.DOFade (1f, 0.3f).OnComplete (() => {
@@ -68,13 +63,6 @@ namespace TallaVik
 
 		public void OnOK ()
 		{
-			// 二度押しで cb を二度呼ばない
-			if (!bIsShow) {
-				return;
-			}
-
-			bIsShow = false;
-
 			gameObject.transform.Find ("button-ok").GetComponent <CanvasGroup>().DOFade (0f, 0.2f).OnComplete (() => {
 				oPaperText.Hide (0f, 0.2f, () => {
 					gameObject.transform.Find ("button-ok").gameObject.SetActive (false);

@@ -56,27 +56,13 @@ namespace DataMaster
 
 		/// <summary>
 		/// スキルの効果をパックに統合
-		/// 加算は足し、設定値（0以上）は大きい方、回避は残す
+		/// 設定値（0以上）は大きい方
 		/// </summary>
 		public void Pack (Skill oSkill)
 		{
-			if (oSkill == null) {
-				return;
-			}
-
-			this.offsetPP += oSkill.offsetPP;
-			this.offsetMP += oSkill.offsetMP;
-			this.offsetPo += oSkill.offsetPo;
-
 			this.fixPP = Math.Max (this.fixPP, oSkill.fixPP);
 			this.fixMP = Math.Max (this.fixMP, oSkill.fixMP);
 			this.fixPo = Math.Max (this.fixPo, oSkill.fixPo);
-
-			this.avertPhysical = Math.Max (this.avertPhysical, oSkill.avertPhysical);
-			this.avertMental = Math.Max (this.avertMental, oSkill.avertMental);
-			this.avertCursing = this.avertCursing || oSkill.avertCursing;
-			this.avertSickness = this.avertSickness || oSkill.avertSickness;
-			this.avertDrowning = this.avertDrowning || oSkill.avertDrowning;
 
 			this.ratioAvertPhyPower = Math.Max (this.ratioAvertPhyPower, oSkill.ratioAvertPhyPower);
 			this.ratioAvertMenPower = Math.Max (this.ratioAvertMenPower, oSkill.ratioAvertMenPower);

@@ -73,7 +73,7 @@ namespace MbScene
     public void OnClickOK()
     {
       UserData oUD = Util.SingletonMonoBehaviour<UserData>.Instance;
-      string sName = oInputName.text == null ? string.Empty : oInputName.text.Trim();
+      string sName = oInputName.text.Trim();
       string sSex = oToggleFemale.isOn ? "female" : "male";
 
       if ( sName.Length == 0 || sName.Length > 8 )

@@ -24,11 +24,6 @@ namespace MbScene
 
       // 対象のユニット
       UserData oUD = Util.SingletonMonoBehaviour<UserData>.Instance;
-      if ( oUD.nCharaIndexDetail < 0 || oUD.nCharaIndexDetail >= oUD.aCharacter.Count )
-      {
-        ChangeScene( "Resources/scene/party" );
-        return;
-      }
       Character oChara = oUD.aCharacter[oUD.nCharaIndexDetail];
 
       // 画面を作成
