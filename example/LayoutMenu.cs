@@ -3,6 +3,7 @@
 // only the objects, components and button bindings that the scene scripts look up, no art.
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using MbScene;
 
@@ -13,9 +14,9 @@ namespace Example
 		public static void Register ()
 		{
 			Engine.RegisterScene ("Resources/scene/title", Title);
-			Engine.RegisterScene ("Resources/scene/etc-prologue", EtcPrologue);
+			Engine.RegisterScene ("Resources/scene/etc-prologue", () => EtcText (go => go.AddComponent<SceneEtcPrologue> ().OnClickOK));
 			Engine.RegisterScene ("Resources/scene/etc-menuonly", EtcMenuonly);
-			Engine.RegisterScene ("Resources/scene/etc-epilogue", EtcEpilogue);
+			Engine.RegisterScene ("Resources/scene/etc-epilogue", () => EtcText (go => go.AddComponent<SceneEtcEpilogue> ().OnClickOK));
 			Engine.RegisterScene ("Resources/scene/config", Config);
 			Engine.RegisterScene ("Resources/scene/shop", Shop);
 			Engine.RegisterScene ("Resources/scene/collection-spchar", CollectionSpchar);
@@ -37,16 +38,15 @@ namespace Example
 			Build.Bind (goCanvas, "menu/button-start", oScene.OnClickMenuStart);
 		}
 
-		// プロローグ
-		static void EtcPrologue ()
+		// プロローグ、エピローグ: fScene adds the scene's class to gm and gives its OnClickOK
+		static void EtcText (Func<GameObject, UnityAction> fScene)
 		{
 			Build.Common ();
 			GameObject goCanvas = Build.Go (null, "ui-canvas");
 			Build.Text (goCanvas, "text/main");
 			Build.Flower (goCanvas, "menu/button", "次へ");
 
-			SceneEtcPrologue oScene = Build.Go (null, "gm", typeof (SceneEtcPrologue)).GetComponent<SceneEtcPrologue> ();
-			Build.Bind (goCanvas, "menu/button", oScene.OnClickOK);
+			Build.Bind (goCanvas, "menu/button", fScene (Build.Go (null, "gm")));
 		}
 
 		// メニューのみ (プロローグの後、チュートリアルが始まる画面)
@@ -57,18 +57,6 @@ namespace Example
 			Build.MenuLeft (goCanvas);
 
 			Build.Go (null, "gm", typeof (SceneEtcMenuonly));
-		}
-
-		// エピローグ
-		static void EtcEpilogue ()
-		{
-			Build.Common ();
-			GameObject goCanvas = Build.Go (null, "ui-canvas");
-			Build.Text (goCanvas, "text/main");
-			Build.Flower (goCanvas, "menu/button", "次へ");
-
-			SceneEtcEpilogue oScene = Build.Go (null, "gm", typeof (SceneEtcEpilogue)).GetComponent<SceneEtcEpilogue> ();
-			Build.Bind (goCanvas, "menu/button", oScene.OnClickOK);
 		}
 
 		// 設定

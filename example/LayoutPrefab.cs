@@ -15,7 +15,7 @@ namespace Example
 		public static void Register ()
 		{
 			// キャラクター
-			foreach (string sName in new string[] { "commonboy_A", "commonboy_B", "commonboy_C", "commongirl_A", "commongirl_B", "commongirl_C", "riko", "regu", "nanati" }) {
+			foreach (string sName in new string[] { "commonboy_A", "commonboy_B", "commonboy_C", "commongirl_A", "commongirl_B", "commongirl_C" }) {
 				Engine.RegisterPrefab ("prefab/char/" + sName, Character);
 			}
 
@@ -33,11 +33,6 @@ namespace Example
 			Engine.RegisterPrefab ("prefab/ui/node-item", NodeItem);
 			Engine.RegisterPrefab ("prefab/ui/node-equip", NodeEquip);
 
-			// 床
-			for (int i = 1; i <= 7; i++) {
-				Engine.RegisterPrefab ("prefab/floor/floor_0" + i, Sprite);
-			}
-
 			RegisterData ();
 		}
 
@@ -45,10 +40,7 @@ namespace Example
 		// characters for the special characters (spchar.json) and prefab/char/…, a SpriteRenderer for the rest
 		static void RegisterData ()
 		{
-			string sFolder = Path.Combine (Layouts.ResourcesPath (), "data");
-			if (!Directory.Exists (sFolder)) {
-				return;
-			}
+			string sFolder = Path.Combine (Engine.resourcesPath, "data");
 			Regex oRegex = new Regex ("\"(prefab/[^\"]+)\"");
 			string[] aFile = Directory.GetFiles (sFolder, "*.json");
 			Array.Sort (aFile, StringComparer.Ordinal);

@@ -21,12 +21,6 @@ namespace Example
 			LayoutPrefab.Register ();
 		}
 
-		// The folder of the data files: Engine.resourcesPath, else the one found by FindResources
-		public static string ResourcesPath ()
-		{
-			return string.IsNullOrEmpty (Engine.resourcesPath) ? FindResources () : Engine.resourcesPath;
-		}
-
 		// src/Assets/Resources in the first folder above the program (or the current folder) that holds it
 		public static string FindResources ()
 		{

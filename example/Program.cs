@@ -31,12 +31,8 @@ namespace Example
 
 		public static int Main (string[] aArg)
 		{
-			try {
-				Console.OutputEncoding = new UTF8Encoding (false);
-				Console.InputEncoding = new UTF8Encoding (false);
-			} catch (IOException) {
-				// no console to set: the runtime's defaults stay
-			}
+			Console.OutputEncoding = new UTF8Encoding (false);
+			Console.InputEncoding = new UTF8Encoding (false);
 
 			Engine.resourcesPath = Layouts.FindResources ();
 			if (Engine.resourcesPath == string.Empty) {
@@ -82,7 +78,6 @@ namespace Example
 			string sRest = (nSpace < 0) ? string.Empty : sLine.Substring (nSpace + 1).Trim ();
 			switch (sCommand) {
 			case "quit":
-			case "exit":
 				return false;
 			case "click":
 				Click (sRest);

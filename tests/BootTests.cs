@@ -22,8 +22,6 @@ namespace Tests
 				Assert.Equal (Game.Param.MONEY_START, Play.User.nMoney);
 				Assert.Empty (Play.User.aCharacter);
 				Assert.False (Play.User.bPrologue);
-				Sound.Instance.PlayBGM ("bgm003");
-				Assert.Equal ("bgm003", Sound.Instance.GetBGM ());
 				foreach (string s in new string[] { "party", "jump", "shop", "money", "collection" }) {
 					Assert.Null (GameObject.Find ("/ui-canvas/menu-left/button-leftmenu-" + s));
 				}

@@ -14,12 +14,12 @@ namespace DG.Tweening
 
 	public enum Ease
 	{
-		Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBounce, OutBounce, InOutBounce
+		Linear, InSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBounce, OutBounce
 	}
 
 	public enum RotateMode
 	{
-		Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd
+		Fast, FastBeyond360
 	}
 
 	public abstract class Tween
@@ -114,7 +114,7 @@ namespace DG.Tweening
 			ResetLoop ();
 		}
 
-		public void Kill (bool complete = false)
+		public void Kill ()
 		{
 			bKilled = true;
 			DOTween.Remove (this);
@@ -336,8 +336,6 @@ namespace DG.Tweening
 			switch (ease) {
 			case Ease.Linear: y = x; break;
 			case Ease.InSine: y = 1 - Math.Cos (x * Math.PI / 2); break;
-			case Ease.OutSine: y = Math.Sin (x * Math.PI / 2); break;
-			case Ease.InOutSine: y = -(Math.Cos (Math.PI * x) - 1) / 2; break;
 			case Ease.InQuad: y = x * x; break;
 			case Ease.InOutQuad: y = x < 0.5 ? 2 * x * x : 1 - Math.Pow (-2 * x + 2, 2) / 2; break;
 			case Ease.InCubic: y = x * x * x; break;
@@ -345,7 +343,6 @@ namespace DG.Tweening
 			case Ease.InOutCubic: y = x < 0.5 ? 4 * x * x * x : 1 - Math.Pow (-2 * x + 2, 3) / 2; break;
 			case Ease.InBounce: y = 1 - OutBounce (1 - x); break;
 			case Ease.OutBounce: y = OutBounce (x); break;
-			case Ease.InOutBounce: y = x < 0.5 ? (1 - OutBounce (1 - 2 * x)) / 2 : (1 + OutBounce (2 * x - 1)) / 2; break;
 			default: y = 1 - (1 - x) * (1 - x); break;
 			}
 			return from + (to - from) * (float)y;

@@ -341,11 +341,6 @@ namespace UnityEngine
 			Console.WriteLine (o);
 		}
 
-		public static void LogError (object o)
-		{
-			Console.WriteLine ("Error: " + o);
-		}
-
 		public static void LogException (Exception e)
 		{
 			Engine.exceptions.Add (e);
@@ -378,9 +373,6 @@ namespace UnityEngine
 			}
 			if (typeof (T) == typeof (AudioClip)) {
 				return new AudioClip { name = sPath } as T;
-			}
-			if (typeof (T) == typeof (Sprite)) {
-				return new Sprite (sPath) as T;
 			}
 			string sFile = Path.Combine (Engine.resourcesPath, sPath + ".json");
 			if (typeof (T).IsAssignableFrom (typeof (TextAsset)) && File.Exists (sFile)) {

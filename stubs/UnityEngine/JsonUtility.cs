@@ -17,12 +17,7 @@ namespace UnityEngine
 	{
 		public static string ToJson (object o)
 		{
-			return ToJson (o, false);
-		}
-
-		public static string ToJson (object o, bool bPretty)
-		{
-			return Write (o, o.GetType ()).ToJsonString (new JsonSerializerOptions { WriteIndented = bPretty, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+			return Write (o, o.GetType ()).ToJsonString (new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 		}
 
 		public static T FromJson<T> (string sJson)
@@ -44,7 +39,7 @@ namespace UnityEngine
 			List<FieldInfo> a = new List<FieldInfo> ();
 			for (Type t = oType; t != null && t.Assembly != typeof (Object).Assembly && t != typeof (object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					bool bSerialize = (f.IsPublic || f.IsDefined (typeof (SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly;
+					bool bSerialize = (f.IsPublic || f.IsDefined (typeof (SerializeField))) && !f.IsDefined (typeof (NonSerializedAttribute)) && !f.IsInitOnly;
 					if (bSerialize && IsSupported (f.FieldType)) {
 						a.Insert (0, f);
 					}
@@ -55,7 +50,7 @@ namespace UnityEngine
 
 		static bool IsSupported (Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof (string)) {
+			if (t.IsPrimitive || t == typeof (string)) {
 				return true;
 			}
 			if (t.IsArray) {
@@ -74,9 +69,6 @@ namespace UnityEngine
 			}
 			if (o == null) {
 				return null;
-			}
-			if (t.IsEnum) {
-				return JsonValue.Create (Convert.ToInt32 (o));
 			}
 			if (t.IsPrimitive) {
 				return JsonSerializer.SerializeToNode (o, t);
@@ -106,9 +98,6 @@ namespace UnityEngine
 			}
 			if (t == typeof (bool)) {
 				return el.GetBoolean ();
-			}
-			if (t.IsEnum) {
-				return Enum.ToObject (t, el.GetInt32 ());
 			}
 			if (t.IsPrimitive) {
 				return Convert.ChangeType (el.GetDouble (), t);

@@ -37,11 +37,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool (Object o)
-		{
-			return o != null;
-		}
-
 		public override bool Equals (object o)
 		{
 			return ReferenceEquals (this, o);
@@ -251,7 +246,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform tParent;
 		internal readonly List<Transform> aChild = new List<Transform> ();
@@ -327,11 +322,6 @@ namespace UnityEngine
 		public void Rotate (Vector3 v3)
 		{
 			rotation = Quaternion.Euler (rotation.eulerAngles + v3);
-		}
-
-		public IEnumerator GetEnumerator ()
-		{
-			return aChild.ToList ().GetEnumerator ();
 		}
 	}
 

@@ -69,11 +69,6 @@ namespace UnityEngine
 		{
 			return a + (b - a) * t;
 		}
-
-		public override string ToString ()
-		{
-			return "(" + x + ", " + y + ", " + z + ")";
-		}
 	}
 
 	// Kept as its Euler angles: the scripts only set and turn rotations
@@ -205,16 +200,13 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool isPlaying { get; private set; }
 
 		public void Play ()
 		{
-			isPlaying = true;
 		}
 
 		public void Stop ()
 		{
-			isPlaying = false;
 		}
 	}
 
@@ -226,11 +218,9 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed { get; set; } = 1f;
-		public string trigger { get; private set; } = string.Empty;
 
 		public void SetTrigger (string s)
 		{
-			trigger = s;
 		}
 	}
 

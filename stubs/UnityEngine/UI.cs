@@ -20,11 +20,6 @@ namespace UnityEngine.Events
 			aListener.Add (f);
 		}
 
-		public void RemoveAllListeners ()
-		{
-			aListener.Clear ();
-		}
-
 		public void Invoke ()
 		{
 			foreach (UnityAction f in aListener.ToList ()) {
@@ -40,11 +35,6 @@ namespace UnityEngine.Events
 		public void AddListener (UnityAction<T> f)
 		{
 			aListener.Add (f);
-		}
-
-		public void RemoveAllListeners ()
-		{
-			aListener.Clear ();
 		}
 
 		public void Invoke (T arg)
@@ -150,7 +140,6 @@ namespace UnityEngine.UI
 
 	public class ToggleGroup : MonoBehaviour
 	{
-		public bool allowSwitchOff { get; set; }
 		internal readonly List<Toggle> aToggle = new List<Toggle> ();
 	}
 
@@ -195,7 +184,7 @@ namespace UnityEngine.UI
 			if (!IsInteractable ()) {
 				return;
 			}
-			if (bOn && oGroup != null && !oGroup.allowSwitchOff) {
+			if (bOn && oGroup != null) {
 				return;
 			}
 			isOn = !isOn;
