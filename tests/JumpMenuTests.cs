@@ -9,6 +9,7 @@ namespace Tests
 	public class JumpMenuTests
 	{
 		const string sMenu = "/ui-canvas/menu/button-flower_";
+		const string BARN_BUTTON = "/ui-canvas/paper/barn/scrollview-equip/content/node-equip(Clone)/button";
 
 		static void LoadJump (Play o)
 		{
@@ -94,7 +95,10 @@ namespace Tests
 				Assert.Equal (aItem, Play.User.aItem);
 
 				o.Load ("jump-equip");
-				Move (o, "barn", 2);
+				Move (o, "barn", 1);
+				// a second touch while the lists fade moves nothing
+				o.Click (BARN_BUTTON, 0.1f);
+				o.Click (BARN_BUTTON, 1.2f);
 				Move (o, "equip", 1);
 				o.Click ("/ui-canvas/menu/button-ok", 2f);
 				Assert.Equal (new[] { "item-携帯食" }, Play.User.aJamperEquip);

@@ -1,5 +1,6 @@
 using System.Linq;
 using Game;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -36,6 +37,8 @@ namespace Tests
 				Assert.Equal ("3 → 4", o.Text ("/ui-canvas-1/paper/05/text"));
 				Assert.Equal (2300, Play.User.nDepthAllowed);
 				Assert.Equal ("深度2300mまで\n行けるようになった！", o.Text ("/ui-canvas-1/paper/10/text"));
+				Assert.Null (GameObject.Find ("/bg/ui_jump_result_bg_01"));
+				Assert.NotNull (GameObject.Find ("/bg/ui_jump_result_bg_02"));
 				o.Click (OK, 3f);
 				Assert.Equal ("欠けた土器", o.Text ("/ui-canvas-4/paper/01/text"));
 				o.Click (OK);
@@ -95,6 +98,8 @@ namespace Tests
 		{
 			using (Play o = new Play ()) {
 				Result (o, "", "", true);
+				Assert.NotNull (GameObject.Find ("/bg/ui_jump_result_bg_01"));
+				Assert.Null (GameObject.Find ("/bg/ui_jump_result_bg_02"));
 				o.Click (OK);
 				Assert.Equal ("ユニットの復活を行わずに終了します。", o.DialogText ());
 				Assert.Single (Play.User.aCharacter);

@@ -8,7 +8,8 @@ namespace Tests
 	{
 		const string TUTORIAL = "/gm-singleton/tutorial/bg";
 
-		// Clicks the scene's button whenever it is enabled until the scene changes; the number of clicks
+		// Clicks the scene's button whenever it is enabled until the scene changes, each time with a second
+		// touch that is not taken before the next text starts; the number of clicks
 		int ClickThrough (Play o)
 		{
 			string sScene = o.sScene;
@@ -16,7 +17,8 @@ namespace Tests
 			for (int i = 0; i < 1000 && o.sScene == sScene; i++) {
 				if (GameObject.Find ("/ui-canvas/menu/button").GetComponent<Button> ().enabled) {
 					nClick++;
-					o.Click ("/ui-canvas/menu/button", 0.7f);
+					o.Click ("/ui-canvas/menu/button", 0.1f);
+					o.Click ("/ui-canvas/menu/button", 0.6f);
 				} else {
 					o.Wait (0.1f);
 				}

@@ -33,6 +33,23 @@ namespace Tests
 			Assert.Equal (new string[] { "a", "b", "c" }, hDrawn.OrderBy (s => s));
 		}
 
+		// A BGM started while another fades out plays on; the faded one gets its volume back
+		[Fact]
+		public void FadeoutStopsOnlyTheFadedBGM ()
+		{
+			using (Play o = new Play ()) {
+				o.NewGame ();
+				Sound oSound = SingletonMonoBehaviour<Sound>.Instance;
+				oSound.PlayBGM ("bgm001");
+				oSound.StopBGMFadeout (1f);
+				o.Wait (0.5f);
+				oSound.PlayBGM ("bgm003");
+				o.Wait (1f);
+				Assert.Equal ("bgm003", oSound.GetBGM ());
+				Assert.DoesNotContain (0f, oSound.GetComponents<AudioSource> ().Select (a => a.volume));
+			}
+		}
+
 		// Flow calls back at the count-th Pass with the values passed
 		[Fact]
 		public void FlowCallsBackAtCount ()

@@ -115,11 +115,11 @@ namespace MbScene
       GameObject goBackAlive = GameObject.Find("/bg/ui_jump_result_bg_02" );
       if(bWin)
       {
-        goBackAlive.SetActive( false );
+        goBackDead.SetActive( false );
       }
       else
       {
-        goBackDead.SetActive( true );
+        goBackAlive.SetActive( false );
       }
 
       Game.AbyssLayer goLayer = Util.SingletonMonoBehaviour<UserData>.Instance.oAbyss.GetAbyssLayer( Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget );

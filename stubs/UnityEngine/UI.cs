@@ -119,9 +119,15 @@ namespace UnityEngine.UI
 	{
 		public bool interactable { get; set; } = true;
 
-		// active, enabled and interactable, as a touch needs
+		// active, enabled and interactable, under no CanvasGroup that takes interaction away, as a touch needs
 		public bool IsInteractable ()
 		{
+			for (Transform t = transform; t != null; t = t.parent) {
+				CanvasGroup o = t.GetComponent<CanvasGroup> ();
+				if (o != null && o.enabled && !o.interactable) {
+					return false;
+				}
+			}
 			return gameObject.activeInHierarchy && enabled && interactable;
 		}
 	}

@@ -124,10 +124,13 @@ public class Sound : Util.SingletonMonoBehaviour<Sound>
 	public void StopBGMFadeout (float FadeTime)
 	{
 		if (oBGM != null) {
-			oBGM.oAS.DOFade (0.0f, FadeTime).OnComplete (() => {
-				oBGM.oAS.DOFade (oBGM.vol, 0.0f);
-				oBGM.oAS.Stop ();
-				oBGM = null;
+			SoundFile oSF = oBGM;
+			oSF.oAS.DOFade (0.0f, FadeTime).OnComplete (() => {
+				oSF.oAS.DOFade (oSF.vol, 0.0f);
+				oSF.oAS.Stop ();
+				if (oBGM == oSF) {
+					oBGM = null;
+				}
 			});
 		}
 	}

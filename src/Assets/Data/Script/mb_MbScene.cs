@@ -107,6 +107,8 @@ namespace MbScene
 				Util.SingletonMonoBehaviour<Tutorial>.Instance.Play();
 
 			} else {
+				// ボタン操作を無効
+				GameObject.Find("/ui-canvas/menu/button").GetComponent<ButtonFlower>().SetTouchAction(false);
 
 				// 演出終了後に実行
 				Sequence seq = DOTween.Sequence();
@@ -471,14 +473,18 @@ namespace MbScene
 		void AnimeMoveItem() {
 			CanvasGroup oCG = GameObject.Find("/ui-canvas/paper/equip/scrollview-equip").GetComponent<CanvasGroup>();
 			CanvasGroup oCG2 = GameObject.Find("/ui-canvas/paper/barn/scrollview-equip").GetComponent<CanvasGroup>();
+			oCG.interactable = false;
+			oCG2.interactable = false;
 			
 			oCG.DOFade( 0.0f, 0.5f ).OnComplete( ()=> {
 				RefreshScrollview( "equip" );
+				oCG.interactable = true;
 				oCG.DOFade( 1.0f, 0.5f );
 			});
 
 			oCG2.DOFade( 0.0f, 0.5f ).OnComplete( ()=> {
 				RefreshScrollview( "barn" );
+				oCG2.interactable = true;
 				oCG2.DOFade( 1.0f, 0.5f );
 			});
 		}

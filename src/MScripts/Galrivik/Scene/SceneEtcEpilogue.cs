@@ -98,6 +98,7 @@ namespace MbScene
       }
       else
       {
+        GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>().SetTouchAction( false );
         var oSeq = DOTween.Sequence();
         oSeq.AppendInterval( 0.5f );
         oSeq.AppendCallback( () =>
