@@ -44,9 +44,9 @@ namespace Game {
 		private GameObject goBg = null;
 		private GameObject goCharCurrent = null;
 		private GameObject goUiCanvasSelectplace = null;
-		private UnityEngine.UI.Image oSRSelectPlace01 = null;
-		private UnityEngine.UI.Image oSRSelectPlace02 = null;
-		private UnityEngine.UI.Image oSRSelectPlace03 = null;
+		private UnityEngine.UI.Image oImageSelectPlace01 = null;
+		private UnityEngine.UI.Image oImageSelectPlace02 = null;
+		private UnityEngine.UI.Image oImageSelectPlace03 = null;
 		private float fDepthAnime = 0f;
 		
 		private UnityEngine.UI.Text oTextStatusDepth;
@@ -102,9 +102,9 @@ namespace Game {
 
 			this.StatusDepth = 0;
 
-			this.oSRSelectPlace01 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-1").GetComponent<UnityEngine.UI.Image>();
-			this.oSRSelectPlace02 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-2").GetComponent<UnityEngine.UI.Image>();
-			this.oSRSelectPlace03 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-3").GetComponent<UnityEngine.UI.Image>();
+			this.oImageSelectPlace01 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-1").GetComponent<UnityEngine.UI.Image>();
+			this.oImageSelectPlace02 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-2").GetComponent<UnityEngine.UI.Image>();
+			this.oImageSelectPlace03 = GameObject.Find("/ui-canvas-selectplace/ui_jump_place-3").GetComponent<UnityEngine.UI.Image>();
 			this.SetViewSelectPlaceUI(false, 0f);
 			this.goUiCanvasSelectplace = GameObject.Find("/ui-canvas-selectplace");
 			this.goUiCanvasSelectplace.SetActive(false);
@@ -546,9 +546,9 @@ namespace Game {
 				new Vector3(fX, this.oBehalf.homePosition.y, this.oBehalf.homePosition.z),
 				1f
 			);
-			this.oSRSelectPlace01.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 1 ? 1f : 0.2f), 0.2f);
-			this.oSRSelectPlace02.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 2 ? 1f : 0.2f), 0.2f);
-			this.oSRSelectPlace03.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 3 ? 1f : 0.2f), 0.2f);
+			this.oImageSelectPlace01.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 1 ? 1f : 0.2f), 0.2f);
+			this.oImageSelectPlace02.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 2 ? 1f : 0.2f), 0.2f);
+			this.oImageSelectPlace03.DOFade((Util.SingletonMonoBehaviour<UserData>.Instance.nJumpSelectPlace == 3 ? 1f : 0.2f), 0.2f);
 		}
 
 
@@ -1271,9 +1271,9 @@ namespace Game {
 		// 掴む所を選択UIの見た目を変える
 
 		private void SetViewSelectPlaceUI (bool b, float fD) {
-			this.oSRSelectPlace01.DOFade((b == true ? 1 : 0), fD);
-			this.oSRSelectPlace02.DOFade((b == true ? 1 : 0), fD);
-			this.oSRSelectPlace03.DOFade((b == true ? 1 : 0), fD);
+			this.oImageSelectPlace01.DOFade((b == true ? 1 : 0), fD);
+			this.oImageSelectPlace02.DOFade((b == true ? 1 : 0), fD);
+			this.oImageSelectPlace03.DOFade((b == true ? 1 : 0), fD);
 		}
 
 		// パラメーターの初期化

@@ -12,11 +12,11 @@ namespace Gm
       if ( oGo == null )
       {
         GameObject oFab = ( GameObject )Resources.Load( "prefab/gm/gm-singleton" );
-        GameObject goInstns = UnityEngine.Object.Instantiate( oFab, new Vector3( 0f, 0f, 0f ), Quaternion.identity ) as GameObject;
-        goInstns.name = "gm-singleton";
-        goInstns.GetComponent<Master>().Init();
-        goInstns.GetComponent<UserData>().Init();
-        goInstns.GetComponent<Sound>().Init();
+        GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0f, 0f, 0f ), Quaternion.identity ) as GameObject;
+        goInstance.name = "gm-singleton";
+        goInstance.GetComponent<Master>().Init();
+        goInstance.GetComponent<UserData>().Init();
+        goInstance.GetComponent<Sound>().Init();
       }
     }
   }

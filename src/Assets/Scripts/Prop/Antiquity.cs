@@ -18,18 +18,18 @@ namespace MbProp
           if ( this.gameObject.activeSelf )
           {
             GameObject oFab = ( GameObject )Resources.Load( "prefab/effect/effect-kira" );
-            GameObject goInstns = UnityEngine.Object.Instantiate( oFab, new Vector3( 0, 0, 0 ), Quaternion.identity ) as GameObject;
+            GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0, 0, 0 ), Quaternion.identity ) as GameObject;
 
             float x = UnityEngine.Random.Range( -50f, 50f );
             x = x > 0 ? x + 50 : x - 50;
             float y = UnityEngine.Random.Range( -50f, 50f );
             y = y > 0 ? y + 50 : y - 50;
 
-            goInstns.transform.SetParent( this.gameObject.transform );
-            goInstns.transform.localPosition = new Vector3( x, y, 0 );
-            goInstns.transform.localScale = new Vector3( 1, 1, 1 );
+            goInstance.transform.SetParent( this.gameObject.transform );
+            goInstance.transform.localPosition = new Vector3( x, y, 0 );
+            goInstance.transform.localScale = new Vector3( 1, 1, 1 );
 
-            goInstns.GetComponent<SpriteRenderer>().sortingOrder = this.gameObject.GetComponent<SpriteRenderer>().sortingOrder;
+            goInstance.GetComponent<SpriteRenderer>().sortingOrder = this.gameObject.GetComponent<SpriteRenderer>().sortingOrder;
           }
           oSeq.Restart();
         } );

@@ -13,8 +13,8 @@ namespace MbScene
   [System.Serializable]
   public class SceneCollectionSpchar : SceneBase
   {
-    [System.NonSerialized] private Button oBF_p;
-    [System.NonSerialized] private Button oBF_m;
+    [System.NonSerialized] private Button oButtonP;
+    [System.NonSerialized] private Button oButtonM;
     [System.NonSerialized] private Paper oPaperName;
     [System.NonSerialized] private Paper oPaperDesc;
     [System.NonSerialized] private int nIndex;
@@ -34,11 +34,11 @@ namespace MbScene
       GameObject.Find( "/ui-canvas/menu-left" ).GetComponent<MenuLeft>().SetActive( "collection" );
 
       // ボタン
-      oBF_p = GameObject.Find( "/ui-canvas/menu/button-p" ).GetComponent<Button>();
-      oBF_m = GameObject.Find( "/ui-canvas/menu/button-m" ).GetComponent<Button>();
+      oButtonP = GameObject.Find( "/ui-canvas/menu/button-p" ).GetComponent<Button>();
+      oButtonM = GameObject.Find( "/ui-canvas/menu/button-m" ).GetComponent<Button>();
 
-      oBF_p.interactable = false;
-      oBF_m.interactable = false;
+      oButtonP.interactable = false;
+      oButtonM.interactable = false;
 
       // 画面を作成
       Paper oPTitle = GameObject.Find( "/ui-canvas/paper/title" ).GetComponent<Paper>();
@@ -53,8 +53,8 @@ namespace MbScene
        {
          Show( () =>
           {
-            oBF_p.interactable = true;
-            oBF_m.interactable = true;
+            oButtonP.interactable = true;
+            oButtonM.interactable = true;
           } );
        } );
     }
@@ -77,12 +77,12 @@ namespace MbScene
         Destroy( goFind );
 
       GameObject oFab = ( GameObject )Resources.Load( oChar.prefab );
-      GameObject goInstns = UnityEngine.Object.Instantiate( oFab, new Vector3( 1920, 1024, 0 ), Quaternion.identity ) as GameObject;
-      goInstns.transform.SetParent( GameObject.Find( "/char/char" ).transform );
-      goInstns.name = "p";
-      goInstns.transform.localPosition = new Vector3( 390f, 34f, 100f );
-      goInstns.transform.localScale = new Vector3( 1.5f, 1.5f, 1f );
-      Behalf oChr = goInstns.GetComponent<Behalf>();
+      GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 1920, 1024, 0 ), Quaternion.identity ) as GameObject;
+      goInstance.transform.SetParent( GameObject.Find( "/char/char" ).transform );
+      goInstance.name = "p";
+      goInstance.transform.localPosition = new Vector3( 390f, 34f, 100f );
+      goInstance.transform.localScale = new Vector3( 1.5f, 1.5f, 1f );
+      Behalf oChr = goInstance.GetComponent<Behalf>();
       oChr.Init();
       oChr.animator.SetTrigger( "goto-idle" );
 
@@ -98,7 +98,7 @@ namespace MbScene
         oNext = () =>
         {
           GameObject.Find( "/char/effect_halo" ).transform.DOScale( 1f, 0.5f );
-          goInstns.GetComponentInChildren<SpriteRenderer>().DOFade( 1, 0.5f ).OnComplete( () =>
+          goInstance.GetComponentInChildren<SpriteRenderer>().DOFade( 1, 0.5f ).OnComplete( () =>
           {
             cb();
           } );
@@ -111,9 +111,9 @@ namespace MbScene
 
         oNext = () =>
         {
-          goInstns.GetComponentInChildren<SpriteRenderer>().color = new Color( 0.2f, 0.2f, 0.2f, 0f );
+          goInstance.GetComponentInChildren<SpriteRenderer>().color = new Color( 0.2f, 0.2f, 0.2f, 0f );
           GameObject.Find( "/char/lock" ).GetComponent<SpriteRenderer>().DOFade( 1, 0.5f );
-          goInstns.GetComponentInChildren<SpriteRenderer>().DOFade( 1, 0.5f ).OnComplete( () =>
+          goInstance.GetComponentInChildren<SpriteRenderer>().DOFade( 1, 0.5f ).OnComplete( () =>
           {
             cb();
           } );
@@ -153,15 +153,15 @@ namespace MbScene
       else if ( nIndex >= Util.SingletonMonoBehaviour<Master>.Instance.SpcharUnlock.Count )
         nIndex = 0;
 
-      oBF_p.interactable = false;
-      oBF_m.interactable = false;
+      oButtonP.interactable = false;
+      oButtonM.interactable = false;
 
       Hide( () =>
        {
          Show( () =>
           {
-            oBF_p.interactable = true;
-            oBF_m.interactable = true;
+            oButtonP.interactable = true;
+            oButtonM.interactable = true;
           } );
        } );
     }

@@ -22,8 +22,8 @@ namespace MbScene
       Util.SingletonMonoBehaviour<Sound>.Instance.StopBGM();
 
       // 画面を作成
-      ButtonFlower oButto = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
-      oButto.SetTouchAction( false );
+      ButtonFlower oButton = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
+      oButton.SetTouchAction( false );
 
       // テキストリスト作成
       aText.Add( "アビスの奥から戻った\n探窟家の遺体には手紙が挟まっていた" );
@@ -54,8 +54,8 @@ namespace MbScene
     [System.NonSerialized] List<string> aText = new List<string>(); // テキスト
     void Next()
     {
-      ButtonFlower oButto = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
-      oButto.SetTouchAction( false );
+      ButtonFlower oButton = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
+      oButton.SetTouchAction( false );
 
       var oSeq = DOTween.Sequence();
       oSeq.AppendInterval( 0.05f );
@@ -73,12 +73,12 @@ namespace MbScene
         nIndex02++;
         if ( aText[nIndex].Length <= nIndex02 )
         {
-          oButto.SetTouchAction( true );
+          oButton.SetTouchAction( true );
           nIndex++;
           nIndex02 = 0;
 
           if ( nIndex >= aText.Count )
-            oButto.text = "OK";
+            oButton.text = "OK";
         }
         else
           oSeq.Restart();
@@ -90,8 +90,8 @@ namespace MbScene
     {
       if ( nIndex >= aText.Count )
       {
-        ButtonFlower oButto = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
-        oButto.SetTouchAction( false );
+        ButtonFlower oButton = GameObject.Find( "/ui-canvas/menu/button" ).GetComponent<ButtonFlower>();
+        oButton.SetTouchAction( false );
 
         Util.SingletonMonoBehaviour<UserData>.Instance.bEpilogue = true;
         ChangeScene( "Resources/scene/jump-result" );

@@ -190,7 +190,7 @@ namespace MbScene
 			SetTextDepthTemp();
 
 			// 終了後処理
-			Util.Delegate.NoArg arg = () => {
+			Util.Delegate.NoArg delFade = () => {
 				oCG1.DOFade( 1.0f, 0.5f );
 				oCG2.DOFade( 1.0f, 0.5f );
 			};
@@ -198,7 +198,7 @@ namespace MbScene
 			// 演出開始
 			oPaperTitle.Show( 0.5f, 0.5f, () => {} );
 			oPaperDepth.Show( 0.7f, 0.5f, () => {} );
-			oPaperRange.Show( 0.9f, 0.5f, arg );
+			oPaperRange.Show( 0.9f, 0.5f, delFade );
 		}
 
 		// Update is called once per frame
@@ -296,7 +296,7 @@ namespace MbScene
 			RefreshScrollview("barn");
 
 			// 終了後処理
-			Util.Delegate.NoArg arg = () => {
+			Util.Delegate.NoArg delFade = () => {
 				oCG1.DOFade( 1.0f, 0.5f );
 				oCG2.DOFade( 1.0f, 0.5f );
 			};
@@ -304,7 +304,7 @@ namespace MbScene
 			// 演出開始
 			oPaperTitle.Show( 0.5f, 0.5f, () => {} );
 			oPaperEquip.Show( 0.7f, 0.5f, () => {} );
-			oPaperSwitch.Show( 0.9f, 0.5f, arg );
+			oPaperSwitch.Show( 0.9f, 0.5f, delFade );
 		}
 
 		// Update is called once per frame

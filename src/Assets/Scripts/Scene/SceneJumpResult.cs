@@ -27,9 +27,9 @@ namespace MbScene
       Gm.GMSingleton.CreateIfNotExists();
       this.StartScene();
 
-      Game.Character goChara = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[Util.SingletonMonoBehaviour<UserData>.Instance.nCurrenChara];
+      Game.Character oChara = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[Util.SingletonMonoBehaviour<UserData>.Instance.nCurrenChara];
 
-      bool bWin = (goChara.IsAlive() && ! goChara.Monsterize);
+      bool bWin = (oChara.IsAlive() && ! oChara.Monsterize);
       if(bWin)
       {
         Util.SingletonMonoBehaviour<Sound>.Instance.PlayBGM("bgm003");
@@ -93,7 +93,7 @@ namespace MbScene
       TallaVik.Paper oPaper10 = GameObject.Find("/ui-canvas-1/paper/10").GetComponent<TallaVik.Paper>();
 
       //キャラ
-      GameObject goPrefab = (GameObject)Resources.Load( goChara.Prefab );
+      GameObject goPrefab = (GameObject)Resources.Load( oChara.Prefab );
       GameObject goCurrent = GameObject.Instantiate( goPrefab, new Vector3(-772, -495, 0), Quaternion.identity ) as GameObject;
       goCurrent.transform.SetParent( GameObject.Find("/char").transform );
       goCurrent.name = "current";
@@ -122,7 +122,7 @@ namespace MbScene
         goBackAlive.SetActive( false );
       }
 
-      Game.AbyssLayer goLayer = Util.SingletonMonoBehaviour<UserData>.Instance.oAbyss.GetAbyssLayer( Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget );
+      Game.AbyssLayer oLayer = Util.SingletonMonoBehaviour<UserData>.Instance.oAbyss.GetAbyssLayer( Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget );
 
 
 
@@ -146,12 +146,12 @@ namespace MbScene
         }
       }
 
-      if(! goChara.IsAlive())
+      if(! oChara.IsAlive())
       {
         oPaper02.SetText("死んでしまった…");
         this.sResultType = "dead";
       }
-      else if(goChara.Monsterize)
+      else if(oChara.Monsterize)
       {
         oPaper02.SetText("アビスから生還…");
         oPaper08.SetText("死因：成れ果て（死亡扱い）");
@@ -160,39 +160,39 @@ namespace MbScene
       }
       else
       {
-        int nCurrentExp = goChara.Exp;
-        int nCurrentLv = goChara.Lv;
-        int nCurrentPP = goChara.PP.valD;
-        int nCurrentMP = goChara.MP.valD;
+        int nCurrentExp = oChara.Exp;
+        int nCurrentLv = oChara.Lv;
+        int nCurrentPP = oChara.PP.valD;
+        int nCurrentMP = oChara.MP.valD;
 
         oPaper02.SetText("アビスから生還！");
         this.sResultType = "alive";
-        int nGettingExp = Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget / 100 + goLayer.GetMaster().expOffset; //まずは深度から定数計算
-        if( goChara.oSkillPack.ratioExp >= 0 ) //そして倍率計算
+        int nGettingExp = Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget / 100 + oLayer.GetMaster().expOffset; //まずは深度から定数計算
+        if( oChara.oSkillPack.ratioExp >= 0 ) //そして倍率計算
         {
-          nGettingExp = (int)( nGettingExp * goChara.oSkillPack.ratioExp );
+          nGettingExp = (int)( nGettingExp * oChara.oSkillPack.ratioExp );
         }
-        if( goChara.oSkillPack.shareExp >= 0 ) //経験値共有あるならここ通す
+        if( oChara.oSkillPack.shareExp >= 0 ) //経験値共有あるならここ通す
         {
           for(int i=0; i<Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter.Count; i++)
           {
-            Game.Character goCharaShare = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[i];
-            if(goCharaShare != goChara)
+            Game.Character oCharaShare = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[i];
+            if(oCharaShare != oChara)
             {
-              goCharaShare.AddExp( (int)( nGettingExp * goChara.oSkillPack.shareExp ) );
+              oCharaShare.AddExp( (int)( nGettingExp * oChara.oSkillPack.shareExp ) );
             }
           }
         }
-        goChara.AddExp( nGettingExp );
-        oPaper03.SetText( goChara.Name + "は" + nGettingExp + "の経験値を手に入れた！" );
-        oPaper04.SetText( nCurrentExp + " → " + goChara.Exp );
+        oChara.AddExp( nGettingExp );
+        oPaper03.SetText( oChara.Name + "は" + nGettingExp + "の経験値を手に入れた！" );
+        oPaper04.SetText( nCurrentExp + " → " + oChara.Exp );
 
-        if( nCurrentLv != goChara.Lv )
+        if( nCurrentLv != oChara.Lv )
         {
           bLvUp = true;
-          oPaper05.SetText( nCurrentLv + " → " + goChara.Lv );
-          oPaper06.SetText( nCurrentPP + " → " + goChara.PP.valD );
-          oPaper07.SetText( nCurrentMP + " → " + goChara.MP.valD );
+          oPaper05.SetText( nCurrentLv + " → " + oChara.Lv );
+          oPaper06.SetText( nCurrentPP + " → " + oChara.PP.valD );
+          oPaper07.SetText( nCurrentMP + " → " + oChara.MP.valD );
         }
 
         int nDepthTargetNext = Mathf.Clamp(Util.SingletonMonoBehaviour<UserData>.Instance.nDepthTarget + 1000, Game.Param.DEPTH_MIN, Game.Param.DEPTH_MAX);
@@ -206,7 +206,7 @@ namespace MbScene
 
       //遺物を得られるなら
       bool bGetAntiquity = false;
-      if( Util.SingletonMonoBehaviour<UserData>.Instance.sGetAntiquityType != string.Empty && goLayer != null )
+      if( Util.SingletonMonoBehaviour<UserData>.Instance.sGetAntiquityType != string.Empty && oLayer != null )
       {
         if( Util.SingletonMonoBehaviour<UserData>.Instance.sGetAntiquityItemId != string.Empty )
         {
@@ -516,8 +516,8 @@ namespace MbScene
               return;
             }
             Util.SingletonMonoBehaviour<UserData>.Instance.nMoney = Mathf.Clamp( Util.SingletonMonoBehaviour<UserData>.Instance.nMoney - 3000, Game.Param.MONEY_MIN, Game.Param.MONEY_MAX );
-            Game.Character goChara = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[Util.SingletonMonoBehaviour<UserData>.Instance.nCurrenChara];
-            goChara.AddExp( -goChara.Exp );
+            Game.Character oChara = Util.SingletonMonoBehaviour<UserData>.Instance.aCharacter[Util.SingletonMonoBehaviour<UserData>.Instance.nCurrenChara];
+            oChara.AddExp( -oChara.Exp );
             this.cbAboutAntiquity.Invoke();
             this.cbAboutAntiquity = null;
           },

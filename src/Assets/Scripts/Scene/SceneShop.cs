@@ -257,11 +257,11 @@ namespace MbScene
 
 				int nIndex = i;
 				Toggle oToggle = goItemNode.transform.Find ("toggle").GetComponent<Toggle> ();
-				oToggle.onValueChanged.AddListener (delegate(bool bINput) {
+				oToggle.onValueChanged.AddListener (delegate(bool bInput) {
 					if (sType == "buy") {
-						aChecklistBuy [nIndex] = bINput;
+						aChecklistBuy [nIndex] = bInput;
 					} else {
-						aChecklistSell [nIndex] = bINput;
+						aChecklistSell [nIndex] = bInput;
 					}
 				});
 			}

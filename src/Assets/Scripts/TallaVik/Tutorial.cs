@@ -29,9 +29,9 @@ namespace TallaVik {
 		//--------------------------------------------------------------------------
 		// チュートリアルを表示.
 		//--------------------------------------------------------------------------
-		private void Show ( float nD )
+		private void Show ( float fD )
 		{
-			oCG.DOFade(1.0f, nD);
+			oCG.DOFade(1.0f, fD);
 			oCG.blocksRaycasts = true;
 			gameObject.transform.Find("bg/button-ok").GetComponent<ButtonFlower>().SetTouchAction(true);
 			gameObject.transform.Find("bg/button-end").GetComponent<ButtonFlower>().SetTouchAction(true);
@@ -39,9 +39,9 @@ namespace TallaVik {
 		//--------------------------------------------------------------------------
 		// チュートリアルを非表示.
 		//--------------------------------------------------------------------------
-		private void Hide ( float nD )
+		private void Hide ( float fD )
 		{
-			oCG.DOFade(0.0f, nD);
+			oCG.DOFade(0.0f, fD);
 			oCG.blocksRaycasts = true;
 			gameObject.transform.Find("bg/button-ok").GetComponent<ButtonFlower>().SetTouchAction(false);
 			gameObject.transform.Find("bg/button-end").GetComponent<ButtonFlower>().SetTouchAction(false);
