@@ -880,8 +880,7 @@ namespace Game {
 					}
 					this.RefreshStatus();
 
-					var x = oEvent.desc + "\n" + oEvent.descDamage;
-					oText.text = x.Replace("<%= skill %>", oSCCM.GetMaster().name);
+					oText.text = (oEvent.desc + "\n" + oEvent.descDamage).Replace("<%= skill %>", oSCCM.GetMaster().name);
 				}
 				else if (oSCCM != null && bPerfect == false) { // 差し引ける
 					var ad = 0;
@@ -899,8 +898,7 @@ namespace Game {
 					}
 					this.RefreshStatus();
 
-					var x = oEvent.desc + "\n" + oEvent.descSetoff;
-					oText.text = x.Replace("<%= damage %>", ad.ToString()).Replace("<%= skill %>", oSCCM.GetMaster().name);
+					oText.text = (oEvent.desc + "\n" + oEvent.descSetoff).Replace("<%= damage %>", ad.ToString()).Replace("<%= skill %>", oSCCM.GetMaster().name);
 
 					if (oC.IsAlive() == false) {
 						this.oBehalf.GotoDark();
@@ -960,8 +958,7 @@ namespace Game {
 
 					this.RefreshStatus();
 
-					var x = oEvent.desc + "\n" + oEvent.descAttack;
-					oText.text = x.Replace("<%= damage %>", nDamage.ToString());
+					oText.text = (oEvent.desc + "\n" + oEvent.descAttack).Replace("<%= damage %>", nDamage.ToString());
 
 					if (oC.IsAlive() == false) {
 						this.oBehalf.GotoDark();

@@ -73,7 +73,7 @@ namespace Game
     }
     public void AddActiveVal( float f )
     {
-      nVal = (int)System.Math.Floor( (float)nVal + f );
+      nVal = (int)System.Math.Floor( nVal + f );
     }
     public void MulActiveVal( float f )
     {

@@ -12,7 +12,7 @@ namespace Gm
       if ( oGo == null )
       {
         GameObject oFab = ( GameObject )Resources.Load( "prefab/gm/gm-singleton" );
-        GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0f, 0f, 0f ), Quaternion.identity ) as GameObject;
+        GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0f, 0f, 0f ), Quaternion.identity );
         goInstance.name = "gm-singleton";
         goInstance.GetComponent<Master>().Init();
         goInstance.GetComponent<UserData>().Init();

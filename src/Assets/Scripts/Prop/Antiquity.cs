@@ -18,7 +18,7 @@ namespace MbProp
           if ( this.gameObject.activeSelf )
           {
             GameObject oFab = ( GameObject )Resources.Load( "prefab/effect/effect-kira" );
-            GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0, 0, 0 ), Quaternion.identity ) as GameObject;
+            GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 0, 0, 0 ), Quaternion.identity );
 
             float x = UnityEngine.Random.Range( -50f, 50f );
             x = x > 0 ? x + 50 : x - 50;

@@ -77,7 +77,7 @@ namespace MbScene
         Destroy( goFind );
 
       GameObject oFab = ( GameObject )Resources.Load( oChar.prefab );
-      GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 1920, 1024, 0 ), Quaternion.identity ) as GameObject;
+      GameObject goInstance = UnityEngine.Object.Instantiate( oFab, new Vector3( 1920, 1024, 0 ), Quaternion.identity );
       goInstance.transform.SetParent( GameObject.Find( "/char/char" ).transform );
       goInstance.name = "p";
       goInstance.transform.localPosition = new Vector3( 390f, 34f, 100f );

@@ -116,10 +116,10 @@ namespace MbScene
 					oBF.SetTouchAction(false);
 
 					Sequence seq = DOTween.Sequence();
-					seq.SetDelay( 0.05f*(float)i );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
+					seq.SetDelay( 0.05f*i );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
 					seq.Append( goButton.transform.DOScale( 0.8f, 1.2f ) );
 					seq.Join( goButton.GetComponent<CanvasGroup>().DOFade( 0.0f, 0.6f ) );
-					seq.SetDelay( 0.05f*(float)i );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
+					seq.SetDelay( 0.05f*i );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
 					seq.AppendCallback( ()=>{ oFlow.Pass(); } );
 					seq.Play();
 				
@@ -133,10 +133,10 @@ namespace MbScene
 					oBF.SetTouchAction(false);
 
 					Sequence seq = DOTween.Sequence();
-					seq.SetDelay( 0.05f*(float)p );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
+					seq.SetDelay( 0.05f*p );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
 					seq.Append( goButton.transform.DOScale( 0.8f, 1.2f ) );
 					seq.Join( goButton.GetComponent<CanvasGroup>().DOFade( 0.0f, 0.6f ) );
-					seq.SetDelay( 0.05f*(float)p );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
+					seq.SetDelay( 0.05f*p );	// 0.05秒ずつディレイを掛けて終了演出を遅らせる
 					seq.AppendCallback( ()=>{ oFlow.Pass(); } );
 					seq.Play();
 				

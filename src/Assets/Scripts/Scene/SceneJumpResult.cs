@@ -94,7 +94,7 @@ namespace MbScene
 
       //キャラ
       GameObject goPrefab = (GameObject)Resources.Load( oChara.Prefab );
-      GameObject goCurrent = GameObject.Instantiate( goPrefab, new Vector3(-772, -495, 0), Quaternion.identity ) as GameObject;
+      GameObject goCurrent = GameObject.Instantiate( goPrefab, new Vector3(-772, -495, 0), Quaternion.identity );
       goCurrent.transform.SetParent( GameObject.Find("/char").transform );
       goCurrent.name = "current";
 
@@ -139,7 +139,7 @@ namespace MbScene
         if(oEvent.prefab != string.Empty)
         {
           GameObject goPrefabEventLoader = (GameObject)Resources.Load( oEvent.prefab );
-          goPrefabEvent = GameObject.Instantiate( goPrefabEventLoader, new Vector3(0, 0, 0), Quaternion.identity ) as GameObject;
+          goPrefabEvent = GameObject.Instantiate( goPrefabEventLoader, new Vector3(0, 0, 0), Quaternion.identity );
           goPrefabEvent.transform.SetParent( GameObject.Find("/ui-base/event").transform );
           goPrefabEvent.transform.localPosition = new Vector3( -773f, -520f, 0 );
           goPrefabEvent.GetComponentInChildren<SpriteRenderer>().DOFade( 0f,0.0f );

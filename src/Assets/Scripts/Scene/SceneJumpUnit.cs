@@ -52,7 +52,7 @@ namespace MbScene
           aGoUnit[i].transform.Find("param-mp/value").gameObject.GetComponent<UnityEngine.UI.Text>().text = oChara.MP.valD.ToString();
 
           GameObject goPrefab = (GameObject)Resources.Load( oChara.Prefab );
-          GameObject goCurrent = GameObject.Instantiate( goPrefab, new Vector3(0, 0, 0), Quaternion.identity ) as GameObject;
+          GameObject goCurrent = GameObject.Instantiate( goPrefab, new Vector3(0, 0, 0), Quaternion.identity );
           goCurrent.transform.SetParent( aGoUnit[i].transform.Find("char").transform );
           goCurrent.transform.localPosition = new Vector3(0, -180, 0);
           goCurrent.transform.localScale = new Vector3(1, 1, 1);

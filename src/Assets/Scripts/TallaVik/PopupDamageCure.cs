@@ -63,7 +63,7 @@ namespace TallaVik
 			int iRandomYadd = UnityEngine.Random.Range (-100, 100);
 
 			GameObject op = (GameObject) Resources.Load (sPrefab);
-			GameObject o = (GameObject) Instantiate (op, new Vector3 (
+			GameObject o = Instantiate (op, new Vector3 (
 				-86 + iRandomXadd,
 				152 + iRandomYadd,
 				0
@@ -81,7 +81,7 @@ namespace TallaVik
 			int iRandomYadd = UnityEngine.Random.Range (-100, 100);
 
 			GameObject op = (GameObject) Resources.Load (sPrefab);
-			GameObject o = (GameObject) Instantiate (op, new Vector3 (
+			GameObject o = Instantiate (op, new Vector3 (
 				-561 + iRandomXadd,
 				152 + iRandomYadd,
 				0
