@@ -13,7 +13,7 @@ namespace Game
     static public readonly int LV_MAX = 100;
 
     // 経験値
-    static public readonly int EXP_MIN;
+    static public readonly int EXP_MIN = 0;
     static public readonly int EXP_MAX = 99999;
 
     // 深度
@@ -25,7 +25,7 @@ namespace Game
 
     // 所持金
     static public readonly int MONEY_OFFER = 3000;
-    static public readonly int MONEY_MIN;
+    static public readonly int MONEY_MIN = 0;
     static public readonly int MONEY_MAX = 1000000000;
     static public readonly int MONEY_START = 30000;
 
@@ -39,7 +39,7 @@ namespace Game
     static public readonly int ITEM_MAX = 1000;
 
     // ダメージ
-    static public readonly int DAMAGE_MIN;
+    static public readonly int DAMAGE_MIN = 0;
     static public readonly int DAMAGE_MAX = 9999;
 
     // サイトURL

@@ -28,8 +28,8 @@ namespace MbScene
 
       //表示演出--------
       TallaVik.Paper oPaperTitle = GameObject.Find("/ui-canvas/paper/title").GetComponent<TallaVik.Paper>();
-      TallaVik.Paper[] aPaperUnit = new TallaVik.Paper[ 5 ];
-      GameObject[] aGoUnit = new GameObject[ 5 ];
+      TallaVik.Paper[] aPaperUnit = new TallaVik.Paper[ Game.Param.UNIT_MAX ];
+      GameObject[] aGoUnit = new GameObject[ Game.Param.UNIT_MAX ];
       for(int i=0; i<Game.Param.UNIT_MAX; i++)
       {
         aGoUnit[i] = GameObject.Find("/ui-canvas/paper/unit0" + (i+1));
