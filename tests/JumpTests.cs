@@ -81,6 +81,22 @@ namespace Tests
 			}
 		}
 
+		// A mate's skill is judged and used at its owner's power: アビスクラフター 200 × 集中 1.5 against 450
+		[Fact]
+		public void CountermoveOfAMateAvertsAtItsOwnersPower ()
+		{
+			using (Play o = new Play ()) {
+				Character oChar = Start (o, "event-廃都の幻");
+				Character oMate = o.Hire ("ナナ");
+				oMate.aSkillCount = new List<SkillCount> { new SkillCount ("skill-アビスクラフター", 2), new SkillCount ("skill-集中", -1) };
+				Character.RefreshAll ();
+				Until (o, 3);
+				Until (o, 2);
+				Assert.Equal (oChar.MP.valD - 150, oChar.MP.val);
+				Assert.Equal (1, oMate.SkillCount[0].Count);
+			}
+		}
+
 		[Theory]
 		[InlineData ("event-光の奔流", "jump-result")]
 		[InlineData ("event-？？？？", "etc-epilogue")]

@@ -38,6 +38,7 @@ namespace Tests
 
 				o.Load ("config");
 				Assert.True (Play.User.IsExistsSaveData ());
+				o.Click (MENU + "button-mute", 0.1f);
 				o.Click (MENU + "button-datareset", 2f);
 				o.DialogOK ();
 				Assert.Single (Play.User.aCharacter);
@@ -46,6 +47,8 @@ namespace Tests
 				Assert.False (Play.User.IsExistsSaveData ());
 				Assert.Empty (Play.User.aCharacter);
 				Assert.False (Play.User.bPrologue);
+				Assert.False (Play.User.bMute);
+				Assert.Equal (1f, AudioListener.volume);
 				Assert.Equal (Game.Param.MONEY_START, Play.User.nMoney);
 				o.Wait (1f);
 				Assert.StartsWith ("データを初期化しました", o.DialogText ());

@@ -802,19 +802,20 @@ namespace Game {
 
 			// 先にスキルの発動可能かを調べる
 
-			var oSCCM = this.GetCountermove(oEvent);
+			Character oCCM;
+			var oSCCM = this.GetCountermove(oEvent, out oCCM);
 			var bPerfect = true;
 
 			var nAvertP = 0;
 			var nAvertM = 0;
 			if (oSCCM != null) {
 				nAvertP = oSCCM.GetMaster().avertPhysical;
-				if (oC.oSkillPack.ratioAvertPhyPower > 0f) {
-					nAvertP = Mathf.Clamp((int)(nAvertP * oC.oSkillPack.ratioAvertPhyPower), Param.DAMAGE_MIN, Param.DAMAGE_MAX);
+				if (oCCM.oSkillPack.ratioAvertPhyPower > 0f) {
+					nAvertP = Mathf.Clamp((int)(nAvertP * oCCM.oSkillPack.ratioAvertPhyPower), Param.DAMAGE_MIN, Param.DAMAGE_MAX);
 				}
 				nAvertM = oSCCM.GetMaster().avertMental;
-				if (oC.oSkillPack.ratioAvertMenPower > 0f) {
-					nAvertM = Mathf.Clamp((int)(nAvertM * oC.oSkillPack.ratioAvertMenPower), Param.DAMAGE_MIN, Param.DAMAGE_MAX);
+				if (oCCM.oSkillPack.ratioAvertMenPower > 0f) {
+					nAvertM = Mathf.Clamp((int)(nAvertM * oCCM.oSkillPack.ratioAvertMenPower), Param.DAMAGE_MIN, Param.DAMAGE_MAX);
 				}
 			}
 
@@ -1103,7 +1104,7 @@ namespace Game {
 
 		// 使用可能な回避スキルを取得
 
-		private SkillCount GetCountermove (DataMaster.Event oEvent) {
+		private SkillCount GetCountermove (DataMaster.Event oEvent, out Character oCOwner) {
 			SkillCount oSC1 = null;
 			Character oC_SC1 = null;
 			SkillCount oSC2 = null;
@@ -1218,6 +1219,7 @@ namespace Game {
 				_getCountermove(true, oC.EquipCount, oC);
 			}
 
+			oCOwner = oSC1 != null ? oC_SC1 : oC_SC2;
 			if (oSC1 != null) {
 				oSC1.DownCount();
 				return oSC1;

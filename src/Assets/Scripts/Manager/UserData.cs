@@ -94,6 +94,7 @@ public class UserData : Util.SingletonMonoBehaviour<UserData>
       aUnlockSpcharId = new List<string>();
       oAbyss = null;
       bMute = false;
+      AudioListener.volume = 1f;
       bPrologue = false;
       bEpilogue = false;
       nTutorialState = 0;

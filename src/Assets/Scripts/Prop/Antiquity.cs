@@ -6,12 +6,13 @@ namespace MbProp
   public class Antiquity : MonoBehaviour
   {
     public float fInterval = 1f;
+    Sequence oSeq;
 
     void Start()
     {
       if ( fInterval > 0f )
       {
-        var oSeq = DOTween.Sequence();
+        oSeq = DOTween.Sequence();
         oSeq.AppendInterval( fInterval );
         oSeq.AppendCallback( () =>
         {
@@ -39,6 +40,15 @@ namespace MbProp
 
     void Update()
     {
+    }
+
+    //破棄される際に、シーケンスを解体
+    void OnDestroy()
+    {
+      if ( oSeq != null )
+      {
+        oSeq.Kill();
+      }
     }
   }
 }
